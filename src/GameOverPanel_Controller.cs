@@ -232,7 +232,7 @@ public class GameOverPanel_Controller : MonoBehaviour {
 
 	private void StartAds_Interstitial() {
 		//Don't show ads when background resume.
-		if (Game_Manager.m_prvScene == Game_Manager.FOFScene.GamePlayScene && !Data_Manager.IsNoAdsPurchased()) {
+		if (Game_Manager.m_prvScene == Game_Manager.FOFScene.Battle && !Data_Manager.IsNoAdsPurchased()) {
 			Ads_Manager.GetInstance ().ShowInterstitial ();
 		}
 	}

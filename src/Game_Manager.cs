@@ -75,6 +75,7 @@ public class Game_Manager : MonoBehaviour
 		Ads_Manager.GetInstance().Init();
 		Leaderboard_Manager.GetInstance().Init();
 		Social_Manager.GetInstance().Init();
+		Soomla.Store.SoomlaStore.Initialize (new Soomla.Store.FofSoomlaAssets ());
 	}
 
 	public static void LoadScene(FOFScene scene2Load)

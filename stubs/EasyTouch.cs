@@ -1,0 +1,73 @@
+// Stand-in for the EasyTouch plug-in: one finger from the host's pointer, raising On_Swipe once per drag
+// that passes swipeThreshold pixels, and On_TouchUp on release.
+using System;
+using UnityEngine;
+
+public class BaseFinger
+{
+	public int fingerIndex;
+	public Vector2 position, startPosition, deltaPosition;
+	public float actionTime;
+}
+
+public class Gesture : BaseFinger
+{
+	public EasyTouch.SwipeDirection swipe;
+	public float swipeLength;
+	public Vector2 swipeVector;
+}
+
+public class EasyTouch : MonoBehaviour
+{
+	public enum GestureType { Tap, Swipe, Drag, None }
+	public enum SwipeDirection { None, Left, Right, Up, Down, UpLeft, UpRight, DownLeft, DownRight, Other }
+
+	public delegate void SwipeHandler(Gesture gesture);
+	public delegate void TouchUpHandler(Gesture gesture);
+	public static event SwipeHandler On_Swipe;
+	public static event TouchUpHandler On_TouchUp;
+
+	public float swipeThreshold = 40f;
+	[NonSerialized] bool _down, _swiped;
+	[NonSerialized] Vector2 _start, _last;
+	[NonSerialized] float _startTime;
+
+	void Update()
+	{
+		Vector2 pos = Input.mousePosition;
+		if (Input.GetMouseButtonDown(0))
+		{
+			_down = true;
+			_swiped = false;
+			_start = _last = pos;
+			_startTime = Time.time;
+		}
+		if (!_down) return;
+		if (Input.GetMouseButton(0))
+		{
+			Vector2 d = pos - _start;
+			if (!_swiped && d.magnitude >= swipeThreshold)
+			{
+				_swiped = true;
+				Gesture g = Make(pos);
+				g.swipe = Math.Abs(d.x) > Math.Abs(d.y) ? (d.x > 0 ? SwipeDirection.Right : SwipeDirection.Left)
+					: (d.y > 0 ? SwipeDirection.Up : SwipeDirection.Down);
+				if (On_Swipe != null) On_Swipe(g);
+			}
+			_last = pos;
+		}
+		else
+		{
+			_down = false;
+			Gesture g = Make(pos);
+			if (On_TouchUp != null) On_TouchUp(g);
+		}
+	}
+
+	Gesture Make(Vector2 pos)
+	{
+		Vector2 d = pos - _start;
+		return new Gesture { position = pos, startPosition = _start, deltaPosition = pos - _last, actionTime = Time.time - _startTime,
+			swipeVector = d, swipeLength = d.magnitude, swipe = SwipeDirection.None };
+	}
+}
