@@ -94,7 +94,7 @@ public static class Commands
 		if (text != null && text.enabled)
 			parts.Add ("Text \"" + text.text + "\"");
 		Image image = go.GetComponent<Image> ();
-		if (image != null && image.enabled)
+		if (image != null && image.enabled && image.color.a > 0.01f)
 			parts.Add ("Image");
 		Button button = go.GetComponent<Button> ();
 		if (button != null && button.enabled)

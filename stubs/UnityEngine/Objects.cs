@@ -111,25 +111,18 @@ namespace UnityEngine
 				Collect(child.gameObject, includeInactive, found);
 		}
 
-		// By name anywhere, or by path from a root; active objects only.
+		// By name, or by a path whose first name may stand anywhere; active objects only.
 		public static GameObject Find(string name)
 		{
-			string[] parts = name.Split('/');
+			int slash = name.IndexOf('/');
+			string first = slash < 0 ? name : name.Substring(0, slash);
 			foreach (GameObject root in EngineHost.s_roots.ToArray())
-			{
-				if (!root.activeInHierarchy) continue;
-				if (parts.Length > 1)
+				foreach (Transform t in root.GetComponentsInChildren<Transform>())
 				{
-					if (root.name != parts[0]) continue;
-					Transform t = root.transform.Find(name.Substring(parts[0].Length + 1));
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+					if (t.name != first) continue;
+					Transform found = slash < 0 ? t : t.Find(name.Substring(slash + 1));
+					if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
 				}
-				else
-				{
-					foreach (Transform t in root.GetComponentsInChildren<Transform>())
-						if (t.name == name) return t.gameObject;
-				}
-			}
 			return null;
 		}
 
