@@ -323,11 +323,7 @@ namespace DG.Tweening
 		public static Tweener DOText(this UnityEngine.UI.Text text, string endValue, float duration, bool richTextEnabled = true, ScrambleMode scrambleMode = ScrambleMode.None, string scrambleChars = null)
 		{
 			string old = "";
-			string chars = scrambleMode == ScrambleMode.Numerals ? "0123456789"
-				: scrambleMode == ScrambleMode.Uppercase ? "ABCDEFGHIJKLMNOPQRSTUVWXYZ"
-				: scrambleMode == ScrambleMode.Lowercase ? "abcdefghijklmnopqrstuvwxyz"
-				: scrambleMode == ScrambleMode.Custom && !string.IsNullOrEmpty(scrambleChars) ? scrambleChars
-				: "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
+			string chars = scrambleMode == ScrambleMode.Numerals ? "0123456789" : "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
 			return DOTween.Make(text, () => { old = text.text; return Vector3.zero; }, v =>
 			{
 				int n = v.x >= 1f ? endValue.Length : Math.Min(endValue.Length, (int)(v.x * endValue.Length));

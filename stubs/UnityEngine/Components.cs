@@ -54,8 +54,7 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public RuntimeAnimatorController runtimeAnimatorController;
-		public string lastTrigger { get; private set; }
-		public void SetTrigger(string name) { lastTrigger = name; }
+		public void SetTrigger(string name) { }
 	}
 
 	public class AudioSource : Behaviour
@@ -88,6 +87,5 @@ namespace UnityEngine
 	{
 		public float alpha = 1f;
 		public bool blocksRaycasts = true;
-		public bool interactable = true;
 	}
 }

@@ -81,7 +81,6 @@ namespace UnityEngine
 				AsyncOperation op = s_pendingLoad;
 				s_pendingLoad = null;
 				LoadScene(op.m_scene);
-				op.isDone = true;
 			}
 			s_fixedTime += dt;
 			while (s_fixedTime >= Time.fixedDeltaTime - Eps)

@@ -70,7 +70,6 @@ namespace UnityEngine
 		{
 			return Axis(ey, 0, 1, 0) * Axis(ex, 1, 0, 0) * Axis(ez, 0, 0, 1);
 		}
-		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 		static Quaternion Axis(float deg, float ax, float ay, float az)
 		{
 			double h = deg * Math.PI / 360.0;

@@ -51,7 +51,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)m_components[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_activeSelf; } }
 		public bool activeInHierarchy
 		{
@@ -140,7 +139,6 @@ namespace UnityEngine
 		[NonSerialized] internal GameObject m_gameObject;
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.transform; } }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
@@ -200,8 +198,6 @@ namespace UnityEngine
 			set { localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
 		public Vector3 lossyScale { get { return m_parent == null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		// A path of child names below this transform; inactive children are found too.
 		public Transform Find(string path)
@@ -238,10 +234,8 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
-		public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
 		public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { EngineHost.s_invokes.RemoveAll(i => i.owner == (object)this); }
 		public void CancelInvoke(string methodName) { EngineHost.s_invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
 	}
 
@@ -267,7 +261,6 @@ namespace UnityEngine
 	{
 		internal string m_scene;
 		public bool allowSceneActivation = true;
-		public bool isDone { get; internal set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

@@ -27,7 +27,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return s_pointerPosition; } }
 		public static bool GetMouseButton(int button) { return s_pointer; }
 		public static bool GetMouseButtonDown(int button) { return s_pointer && !s_wasPointer; }
-		public static bool GetMouseButtonUp(int button) { return !s_pointer && s_wasPointer; }
 		public static bool GetKey(KeyCode key) { return s_keys.Contains(key); }
 		public static bool anyKeyDown
 		{

@@ -45,7 +45,6 @@ namespace UnityEngine.Events
 	{
 		UnityAction _listeners;
 		public void AddListener(UnityAction call) { _listeners += call; }
-		public void RemoveListener(UnityAction call) { _listeners -= call; }
 		public void Invoke()
 		{
 			InvokePersistent();
