@@ -41,14 +41,9 @@ public static class Scenes
 		init.AddComponent<InitPanel_Controller> ();
 		Node (init, "InitPanel").AddComponent<CanvasGroup> ();
 		Node (init, "InitPanel/TapText").AddComponent<Image> ();
-		GameObject title = Node (init, "InitPanel/Title");
-		title.AddComponent<Image> ();
-		DOTweenAnimation fly = title.AddComponent<DOTweenAnimation> ();
-		fly.animationType = DOTweenAnimationType.LocalMove;
-		fly.endValueV3 = new Vector3 (0, 600, 0);
+		DOTweenAnimation fly = Animation (Node (init, "InitPanel/Title"), DOTweenAnimationType.LocalMove, new Vector3 (0, 600, 0), 0.6f);
 		fly.isRelative = true;
 		fly.isFrom = true;
-		fly.duration = 0.6f;
 
 		GameObject battleCanvas = Node (null, "BattleCanvas");
 		GameObject battleUI = Node (battleCanvas, "BattleUI");
@@ -192,12 +187,7 @@ public static class Scenes
 			piece.AddComponent<DailyGiftPanel_Piece> ().m_index = i;
 			Node (piece, "Value").AddComponent<Text> ();
 		}
-		GameObject pin = Node (panel, "Pin");
-		pin.AddComponent<Image> ();
-		DOTweenAnimation swing = pin.AddComponent<DOTweenAnimation> ();
-		swing.animationType = DOTweenAnimationType.LocalRotate;
-		swing.endValueV3 = new Vector3 (0, 0, 40);
-		swing.duration = 0.1f;
+		DOTweenAnimation swing = Animation (Node (panel, "Pin"), DOTweenAnimationType.LocalRotate, new Vector3 (0, 0, 40), 0.1f);
 		swing.loops = 2;
 		swing.loopType = LoopType.Yoyo;
 		Node (panel, "CountDown").AddComponent<Text> ();
@@ -270,6 +260,17 @@ public static class Scenes
 		Button button = go.AddComponent<Button> ();
 		button.onClick.AddPersistentListener (target, method, argument);
 		return button;
+	}
+
+	// An image with the inspector's tween on it.
+	static DOTweenAnimation Animation(GameObject go, DOTweenAnimationType type, Vector3 endValue, float duration)
+	{
+		go.AddComponent<Image> ();
+		DOTweenAnimation animation = go.AddComponent<DOTweenAnimation> ();
+		animation.animationType = type;
+		animation.endValueV3 = endValue;
+		animation.duration = duration;
+		return animation;
 	}
 
 	static Sprite[] Sprites(int count)

@@ -3,18 +3,11 @@
 using System;
 using UnityEngine;
 
-public class BaseFinger
-{
-	public int fingerIndex;
-	public Vector2 position, startPosition, deltaPosition;
-	public float actionTime;
-}
+public class BaseFinger { }
 
 public class Gesture : BaseFinger
 {
 	public EasyTouch.SwipeDirection swipe;
-	public float swipeLength;
-	public Vector2 swipeVector;
 }
 
 public class EasyTouch : MonoBehaviour
@@ -29,8 +22,7 @@ public class EasyTouch : MonoBehaviour
 
 	public float swipeThreshold = 40f;
 	[NonSerialized] bool _down, _swiped;
-	[NonSerialized] Vector2 _start, _last;
-	[NonSerialized] float _startTime;
+	[NonSerialized] Vector2 _start;
 
 	void Update()
 	{
@@ -39,8 +31,7 @@ public class EasyTouch : MonoBehaviour
 		{
 			_down = true;
 			_swiped = false;
-			_start = _last = pos;
-			_startTime = Time.time;
+			_start = pos;
 		}
 		if (!_down) return;
 		if (Input.GetMouseButton(0))
@@ -49,25 +40,16 @@ public class EasyTouch : MonoBehaviour
 			if (!_swiped && d.magnitude >= swipeThreshold)
 			{
 				_swiped = true;
-				Gesture g = Make(pos);
+				Gesture g = new Gesture();
 				g.swipe = Math.Abs(d.x) > Math.Abs(d.y) ? (d.x > 0 ? SwipeDirection.Right : SwipeDirection.Left)
 					: (d.y > 0 ? SwipeDirection.Up : SwipeDirection.Down);
 				if (On_Swipe != null) On_Swipe(g);
 			}
-			_last = pos;
 		}
 		else
 		{
 			_down = false;
-			Gesture g = Make(pos);
-			if (On_TouchUp != null) On_TouchUp(g);
+			if (On_TouchUp != null) On_TouchUp(new Gesture());
 		}
-	}
-
-	Gesture Make(Vector2 pos)
-	{
-		Vector2 d = pos - _start;
-		return new Gesture { position = pos, startPosition = _start, deltaPosition = pos - _last, actionTime = Time.time - _startTime,
-			swipeVector = d, swipeLength = d.magnitude, swipe = SwipeDirection.None };
 	}
 }

@@ -9,10 +9,9 @@ namespace Umeng
 	{
 		public static string OnlineConfigFile = Path.Combine(AppContext.BaseDirectory, "UmengOnlineConfig.txt");
 
-		internal static string sAppKey, sChannelId;
 		static Dictionary<string, string> sParams;
 
-		public static void StartWithAppKeyAndChannelId(string appKey, string channelId) { sAppKey = appKey; sChannelId = channelId; }
+		public static void StartWithAppKeyAndChannelId(string appKey, string channelId) { }
 
 		public static void UpdateOnlineConfig()
 		{
