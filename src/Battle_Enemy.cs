@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using DG.Tweening;
 
 public class Battle_Enemy : MonoBehaviour {
@@ -46,18 +47,18 @@ public class Battle_Enemy : MonoBehaviour {
 
     private void Awake()
     {
-        _moveDist = float.Parse(ConfigFileReader.ReadBattleConfig("ENEMY", "move_distance"));
-        _moveDuration = float.Parse(ConfigFileReader.ReadBattleConfig("ENEMY", "move_duration"));
-        _fadeInDuration = float.Parse(ConfigFileReader.ReadBattleConfig("ENEMY", "fade_in_duration"));
-        _hitAwayDuration = float.Parse(ConfigFileReader.ReadBattleConfig("ENEMY", "hit_away_duration"));
-        _hitAwayRange = float.Parse(ConfigFileReader.ReadBattleConfig("ENEMY", "hit_away_range"));
+        _moveDist = float.Parse(ConfigFileReader.ReadBattleConfig("ENEMY", "move_distance"), CultureInfo.InvariantCulture);
+        _moveDuration = float.Parse(ConfigFileReader.ReadBattleConfig("ENEMY", "move_duration"), CultureInfo.InvariantCulture);
+        _fadeInDuration = float.Parse(ConfigFileReader.ReadBattleConfig("ENEMY", "fade_in_duration"), CultureInfo.InvariantCulture);
+        _hitAwayDuration = float.Parse(ConfigFileReader.ReadBattleConfig("ENEMY", "hit_away_duration"), CultureInfo.InvariantCulture);
+        _hitAwayRange = float.Parse(ConfigFileReader.ReadBattleConfig("ENEMY", "hit_away_range"), CultureInfo.InvariantCulture);
 
         _hitFXPrefab = Resources.Load<GameObject>("Prefab/FX/FX_SmokePuffs");
 
         _spriteRender = GetComponent<SpriteRenderer>();
 
         // This is DOTween's global default, so it affects every tween created afterward.
-        DOTween.defaultAutoKill = false;
+        DOTween.defaultAutoKill = true;
     }
 
 	// Use this for initialization
@@ -162,6 +163,8 @@ public class Battle_Enemy : MonoBehaviour {
 
         Instantiate(_hitFXPrefab, transform.position, Quaternion.identity);
 
+        // Stops a move still under way, so it neither fights the fly-away nor completes as a hit.
+        transform.DOKill();
         transform.DORotate(new Vector3(0, 0, rand), 0.4f);
         transform.DOMove(Quaternion.Euler(0, 0, rand) * Vector2.up * 8f, _hitAwayDuration);
         // Removed before On_Beaten fires, so listeners see the list without this enemy.

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -84,18 +85,18 @@ public class Battle_Manager : MonoBehaviour
         _tipsU2D = transform.FindChild("HandTips/TipsU2D").transform;
         _tipsD2U = transform.FindChild("HandTips/TipsD2U").transform;
 
-        _baseTickInterval = float.Parse(ConfigFileReader.ReadBattleConfig("DIFFICULTY", "base_tick_interval"));
-        _buffAmount = float.Parse(ConfigFileReader.ReadBattleConfig("DIFFICULTY", "buff_amount"));
+        _baseTickInterval = float.Parse(ConfigFileReader.ReadBattleConfig("DIFFICULTY", "base_tick_interval"), CultureInfo.InvariantCulture);
+        _buffAmount = float.Parse(ConfigFileReader.ReadBattleConfig("DIFFICULTY", "buff_amount"), CultureInfo.InvariantCulture);
 
-        _superThreshold = float.Parse(ConfigFileReader.ReadBattleConfig("SUPER", "super_threshold"));
-        _powerPerKill = float.Parse(ConfigFileReader.ReadBattleConfig("SUPER", "power_per_kill"));
-        _powerReduceRate = float.Parse(ConfigFileReader.ReadBattleConfig("SUPER", "power_reduce_rate"));
-        _allDefeatInterval = float.Parse(ConfigFileReader.ReadBattleConfig("SUPER", "all_defeat_interval"));
-        _restAfterSuper = float.Parse(ConfigFileReader.ReadBattleConfig("SUPER", "rest_after_super"));
+        _superThreshold = float.Parse(ConfigFileReader.ReadBattleConfig("SUPER", "super_threshold"), CultureInfo.InvariantCulture);
+        _powerPerKill = float.Parse(ConfigFileReader.ReadBattleConfig("SUPER", "power_per_kill"), CultureInfo.InvariantCulture);
+        _powerReduceRate = float.Parse(ConfigFileReader.ReadBattleConfig("SUPER", "power_reduce_rate"), CultureInfo.InvariantCulture);
+        _allDefeatInterval = float.Parse(ConfigFileReader.ReadBattleConfig("SUPER", "all_defeat_interval"), CultureInfo.InvariantCulture);
+        _restAfterSuper = float.Parse(ConfigFileReader.ReadBattleConfig("SUPER", "rest_after_super"), CultureInfo.InvariantCulture);
 
         _coinsDropRate = int.Parse(ConfigFileReader.ReadBattleConfig("COINS", "drop_rate"));
 
-        _enemyMoveDuration = float.Parse(ConfigFileReader.ReadBattleConfig("ENEMY", "move_duration"));
+        _enemyMoveDuration = float.Parse(ConfigFileReader.ReadBattleConfig("ENEMY", "move_duration"), CultureInfo.InvariantCulture);
 
         _coinFlopSFX = gameObject.AddComponent<AudioSource>();
         _coinFlopSFX.playOnAwake = false;
@@ -117,7 +118,7 @@ public class Battle_Manager : MonoBehaviour
                 level = new Level();
                 level.monsterThreshold = int.Parse(data);
                 level.buffRate = int.Parse(ConfigFileReader.ReadBattleConfig("LEVEL" + id, "buff_rate"));
-                level.minTickInterval = float.Parse(ConfigFileReader.ReadBattleConfig("LEVEL" + id, "min_tick_interval"));
+                level.minTickInterval = float.Parse(ConfigFileReader.ReadBattleConfig("LEVEL" + id, "min_tick_interval"), CultureInfo.InvariantCulture);
 
                 _levels[id - 1] = level;
             }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using System;
 using DG.Tweening;
 
@@ -43,7 +44,7 @@ public class Battle_Player : MonoBehaviour
 
         _animator = GetComponent<Animator>();
 
-        _attackWaitValue = float.Parse(ConfigFileReader.ReadBattleConfig("PLAYER", "action_wait"));
+        _attackWaitValue = float.Parse(ConfigFileReader.ReadBattleConfig("PLAYER", "action_wait"), CultureInfo.InvariantCulture);
         _themeSoundRate = int.Parse(ConfigFileReader.ReadBattleConfig("PLAYER", "theme_sound_rate"));
 
         _attackFX = Resources.Load<FX_Attack>("Prefab/FX/FX_Attack");

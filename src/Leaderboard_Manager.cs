@@ -68,9 +68,10 @@ public class Leaderboard_Manager {
 				}
 
 				Social.LoadScores(LEADERBOARD_ID, scores => {
-					// Each score overwrites the field, so the last entry in the returned list
-					// wins.
+					// Only the local user's own entry is kept.
 					foreach (IScore score in scores) {
+						if (score.userID != Social.localUser.id)
+							continue;
 						m_scoreFromLeadboard = score.value;
 						Debug.Log("m_scoreFromLeadboard = " + m_scoreFromLeadboard);
 					}

@@ -41,7 +41,9 @@ public class SpriteAnimate: MonoBehaviour {
 				}
 			}
 
-			_spriteRender.sprite = m_sprites [_index];
+			if (m_sprites.Length != 0) {
+				_spriteRender.sprite = m_sprites [_index];
+			}
 		}
 	}
 }

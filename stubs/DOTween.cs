@@ -253,6 +253,14 @@ namespace DG.Tweening
 
 	public static class ShortcutExtensions
 	{
+		// Kills the tweens that drive this component, completing them first if asked.
+		public static int DOKill(this Component target, bool complete = false)
+		{
+			Tween[] mine = DOTween.s_tweens.FindAll(t => t.target == target).ToArray();
+			foreach (Tween t in mine) t.Kill(complete);
+			return mine.Length;
+		}
+
 		public static Tweener DOFade(this SpriteRenderer r, float endValue, float duration)
 		{
 			return DOTween.Fade(r, () => r.color.a, a => { Color c = r.color; c.a = a; r.color = c; }, endValue, duration);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -192,6 +193,42 @@ public class BattleJobTests
 		string score = TextOf ("Score");
 		BeatNext ();
 		Assert.NotEqual (score, TextOf ("Score"));
+	}
+
+	[Fact]
+	public void AnEnemyBeatenDuringItsFourthStepFliesOffWithoutHittingTheCat()
+	{
+		Launch ();
+		Data_Manager.m_tutorialDone = true;
+		StartBattle ();
+		Assert.True (WaitUntil (() => Battle._hitableEnemy != null && Battle._hitableEnemy.m_moveCount == 4));
+		Battle_Enemy late = Battle._hitableEnemy;
+		Swipe (late.m_fromDirection);
+		Run ("wait 0.6");
+		Assert.False (Battle._gameOver);
+		Assert.Equal (8f, late.transform.position.magnitude, 2);
+	}
+
+	[Fact]
+	public void BattleTimingReadsTheDottedConfigUnderACommaDecimalCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo ("de-DE");
+		try
+		{
+			Launch ();
+			Data_Manager.m_tutorialDone = true;
+			StartBattle ();
+			Assert.Equal (1f, Battle.m_tickInterval);
+			Assert.Equal (0.1f, Get<float> (Battle_Player.instance, "_attackWaitValue"));
+			Assert.True (WaitUntil (() => Battle._enemies.Count > 0 && ((Battle_Enemy)Battle._enemies [0]).m_moveCount == 1));
+			Run ("wait 0.25");
+			Assert.Equal (3f, ((Battle_Enemy)Battle._enemies [0]).transform.position.magnitude, 2);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]

@@ -7,6 +7,7 @@ namespace UnityEngine.SocialPlatforms
 {
 	public interface ILocalUser
 	{
+		string id { get; }
 		bool authenticated { get; }
 		void Authenticate(Action<bool> callback);
 	}
@@ -14,6 +15,7 @@ namespace UnityEngine.SocialPlatforms
 	public interface IScore
 	{
 		string leaderboardID { get; }
+		string userID { get; }
 		long value { get; }
 	}
 }
@@ -24,11 +26,12 @@ namespace UnityEngine
 	{
 		class LocalUser : ILocalUser
 		{
+			public string id { get { return "local"; } }
 			public bool authenticated { get; private set; }
 			public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
 		}
 
-		class Score : IScore { public string leaderboardID { get; set; } public long value { get; set; } }
+		class Score : IScore { public string leaderboardID { get; set; } public string userID { get; set; } public long value { get; set; } }
 
 		static readonly LocalUser sUser = new LocalUser();
 		static readonly Dictionary<string, long> sBest = new Dictionary<string, long>();
@@ -48,7 +51,7 @@ namespace UnityEngine
 		{
 			long best = 0;
 			bool found = board != null && sBest.TryGetValue(board, out best);
-			callback?.Invoke(found ? new IScore[] { new Score { leaderboardID = board, value = best } } : new IScore[0]);
+			callback?.Invoke(found ? new IScore[] { new Score { leaderboardID = board, userID = sUser.id, value = best } } : new IScore[0]);
 		}
 
 		public static void ShowLeaderboardUI()
