@@ -11,10 +11,10 @@ namespace DG.Tweening
 {
 	public delegate void TweenCallback();
 
-	public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad, OutQuart, OutCirc }
+	public enum Ease { Linear, OutQuad, OutQuart, OutCirc }
 	public enum LoopType { Restart, Yoyo }
-	public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-	public enum ScrambleMode { None, All, Uppercase, Lowercase, Numerals, Custom }
+	public enum RotateMode { Fast, LocalAxisAdd }
+	public enum ScrambleMode { None, Numerals }
 
 	// A value carried as a Vector3 (floats in x) from a to b; a path, if set, gives an offset from a instead.
 	public class Tween
@@ -111,8 +111,6 @@ namespace DG.Tweening
 			switch (ease)
 			{
 				case Ease.Linear: return t;
-				case Ease.InQuad: return t * t;
-				case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
 				case Ease.OutQuart: return 1f - (float)Math.Pow(1f - t, 4);
 				case Ease.OutCirc: return (float)Math.Sqrt(1f - (t - 1f) * (t - 1f));
 				default: return 1f - (1f - t) * (1f - t);
@@ -210,7 +208,7 @@ namespace DG.Tweening
 				v => { Quaternion q = Quaternion.Euler(0, 0, v.x); if (local) t.localRotation = q; else t.rotation = q; },
 				new Vector3(endEuler.z, 0), duration);
 			if (mode == RotateMode.Fast) tw.resolve = (s, e) => new Vector3(Angle(s.x, e.x), 0);
-			tw.relative = mode == RotateMode.WorldAxisAdd || mode == RotateMode.LocalAxisAdd;
+			tw.relative = mode == RotateMode.LocalAxisAdd;
 			return tw;
 		}
 
@@ -234,15 +232,10 @@ namespace DG.Tweening
 			return tw;
 		}
 
-		static Vector3 Snap(Vector3 v, bool snapping)
-		{
-			return snapping ? new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z)) : v;
-		}
-
-		internal static Tweener Move(Transform t, bool local, Vector3 end, float duration, bool snapping = false)
+		internal static Tweener Move(Transform t, bool local, Vector3 end, float duration)
 		{
 			return Make(t, () => local ? t.localPosition : t.position,
-				v => { v = Snap(v, snapping); if (local) t.localPosition = v; else t.position = v; }, end, duration);
+				v => { if (local) t.localPosition = v; else t.position = v; }, end, duration);
 		}
 	}
 
@@ -278,13 +271,13 @@ namespace DG.Tweening
 
 		public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
 		{
-			return DOTween.Move(t, false, endValue, duration, snapping);
+			return DOTween.Move(t, false, endValue, duration);
 		}
 
-		public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false)
+		public static Tweener DOMoveY(this Transform t, float endValue, float duration)
 		{
 			return DOTween.Make(t, () => new Vector3(t.position.y, 0),
-				v => { Vector3 p = t.position; p.y = snapping ? (float)Math.Round(v.x) : v.x; t.position = p; },
+				v => { Vector3 p = t.position; p.y = v.x; t.position = p; },
 				new Vector3(endValue, 0), duration);
 		}
 
@@ -293,7 +286,7 @@ namespace DG.Tweening
 			return DOTween.Make(t, () => t.localScale, v => t.localScale = v, Vector3.one * endValue, duration);
 		}
 
-		// Tweens the z angle (world rotation); LocalAxisAdd and WorldAxisAdd add the given degrees.
+		// Tweens the z angle (world rotation); LocalAxisAdd adds the given degrees.
 		public static Tweener DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
 		{
 			return DOTween.Rotate(t, false, endValue, duration, mode);
@@ -331,7 +324,7 @@ namespace DG.Tweening
 		public static Tweener DOText(this UnityEngine.UI.Text text, string endValue, float duration, bool richTextEnabled = true, ScrambleMode scrambleMode = ScrambleMode.None, string scrambleChars = null)
 		{
 			string old = "";
-			string chars = scrambleMode == ScrambleMode.Numerals ? "0123456789" : "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
+			const string chars = "0123456789";
 			return DOTween.Make(text, () => { old = text.text; return Vector3.zero; }, v =>
 			{
 				int n = v.x >= 1f ? endValue.Length : Math.Min(endValue.Length, (int)(v.x * endValue.Length));
@@ -345,17 +338,14 @@ namespace DG.Tweening
 		}
 	}
 
-	public enum DOTweenAnimationType { None, Move, LocalMove, Rotate, LocalRotate, Scale, Fade }
+	public enum DOTweenAnimationType { LocalMove, LocalRotate }
 
 	// An inspector-set tween; made on the first DORestart and kept (not auto-killed) so it can be replayed.
 	public class DOTweenAnimation : MonoBehaviour
 	{
 		public DOTweenAnimationType animationType;
 		public Vector3 endValueV3;
-		public float endValueFloat;
 		public float duration = 1f;
-		public float delay;
-		public Ease easeType = Ease.OutQuad;
 		public int loops = 1;
 		public LoopType loopType;
 		public bool isRelative;
@@ -377,28 +367,10 @@ namespace DG.Tweening
 
 		Tween Create()
 		{
-			Transform t = transform;
-			Tween tw;
-			switch (animationType)
-			{
-				case DOTweenAnimationType.Move: tw = DOTween.Move(t, false, endValueV3, duration); break;
-				case DOTweenAnimationType.LocalMove: tw = DOTween.Move(t, true, endValueV3, duration); break;
-				case DOTweenAnimationType.Rotate: tw = DOTween.Rotate(t, false, endValueV3, duration, RotateMode.Fast); break;
-				case DOTweenAnimationType.LocalRotate: tw = DOTween.Rotate(t, true, endValueV3, duration, RotateMode.Fast); break;
-				case DOTweenAnimationType.Scale: tw = t.DOScale(endValueFloat, duration); break;
-				case DOTweenAnimationType.Fade:
-					UnityEngine.UI.Image img = GetComponent<UnityEngine.UI.Image>();
-					SpriteRenderer sr = GetComponent<SpriteRenderer>();
-					CanvasGroup cg = GetComponent<CanvasGroup>();
-					if (img != null) tw = img.DOFade(endValueFloat, duration);
-					else if (sr != null) tw = sr.DOFade(endValueFloat, duration);
-					else if (cg != null) tw = cg.DOFade(endValueFloat, duration);
-					else return null;
-					break;
-				default: return null;
-			}
+			Tween tw = animationType == DOTweenAnimationType.LocalMove ? DOTween.Move(transform, true, endValueV3, duration)
+				: DOTween.Rotate(transform, true, endValueV3, duration, RotateMode.Fast);
 			tw.autoKill = false;
-			tw.SetDelay(delay).SetEase(easeType).SetLoops(loops, loopType);
+			tw.SetLoops(loops, loopType);
 			if (isRelative) tw.SetRelative();
 			if (isFrom) tw.From();
 			return tw;

@@ -1,5 +1,5 @@
 // Stand-in for the EasyTouch plug-in: one finger from the host's pointer, raising On_Swipe once per drag
-// that passes swipeThreshold pixels, and On_TouchUp on release.
+// that passes 40 pixels, and On_TouchUp on release.
 using System;
 using UnityEngine;
 
@@ -12,15 +12,15 @@ public class Gesture : BaseFinger
 
 public class EasyTouch : MonoBehaviour
 {
-	public enum GestureType { Tap, Swipe, Drag, None }
-	public enum SwipeDirection { None, Left, Right, Up, Down, UpLeft, UpRight, DownLeft, DownRight, Other }
+	public enum GestureType { }
+	public enum SwipeDirection { None, Left, Right, Up, Down }
 
 	public delegate void SwipeHandler(Gesture gesture);
 	public delegate void TouchUpHandler(Gesture gesture);
 	public static event SwipeHandler On_Swipe;
 	public static event TouchUpHandler On_TouchUp;
 
-	public float swipeThreshold = 40f;
+	const float SWIPE_THRESHOLD = 40f;
 	[NonSerialized] bool _down, _swiped;
 	[NonSerialized] Vector2 _start;
 
@@ -37,7 +37,7 @@ public class EasyTouch : MonoBehaviour
 		if (Input.GetMouseButton(0))
 		{
 			Vector2 d = pos - _start;
-			if (!_swiped && d.magnitude >= swipeThreshold)
+			if (!_swiped && d.magnitude >= SWIPE_THRESHOLD)
 			{
 				_swiped = true;
 				Gesture g = new Gesture();

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 
 namespace cn.sharesdk.unity3d
 {
-	public enum PlatformType { SinaWeibo, WeChatSession, WeChatTimeline, QQ, Facebook }
-	public enum ContentType { Text, Image, WebPage }
-	public enum MenuArrowDirection { Up, Down, Left, Right }
-	public enum ResponseState { Begin, Success, Fail, Cancel }
+	public enum PlatformType { SinaWeibo, WeChatSession, WeChatTimeline, Facebook }
+	public enum ContentType { Image }
+	public enum MenuArrowDirection { Up }
+	public enum ResponseState { Success, Fail }
 
 	public delegate void ShareResultEvent(ResponseState state, PlatformType type, Hashtable shareInfo, Hashtable error, bool end);
 

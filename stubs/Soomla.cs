@@ -16,8 +16,8 @@ namespace Soomla.Store
 
 	public abstract class VirtualItem
 	{
-		public readonly string Name, Description, ItemId;
-		protected VirtualItem(string name, string desc, string itemId) { Name = name; Description = desc; ItemId = itemId; }
+		public readonly string ItemId;
+		protected VirtualItem(string name, string desc, string itemId) { ItemId = itemId; }
 	}
 
 	public abstract class PurchasableVirtualItem : VirtualItem
@@ -62,20 +62,14 @@ namespace Soomla.Store
 
 	public class MarketItem
 	{
-		public string ProductId, MarketPriceAndCurrency;
+		public string MarketPriceAndCurrency;
 		public long MarketPriceMicros;
 
 		public MarketItem(string productId, double price)
 		{
-			ProductId = productId;
 			MarketPriceAndCurrency = "$" + price.ToString("0.00", CultureInfo.InvariantCulture);
 			MarketPriceMicros = (long)Math.Round(price * 1000000);
 		}
-	}
-
-	public class VirtualItemNotFoundException : Exception
-	{
-		public VirtualItemNotFoundException(string itemId) : base("Virtual item not found: " + itemId) {}
 	}
 
 	public static class StoreInfo
@@ -86,7 +80,7 @@ namespace Soomla.Store
 		{
 			VirtualItem item;
 			if (itemId == null || !sItems.TryGetValue(itemId, out item))
-				throw new VirtualItemNotFoundException(itemId);
+				throw new KeyNotFoundException("Virtual item not found: " + itemId);
 			return item;
 		}
 	}

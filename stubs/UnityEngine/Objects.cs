@@ -51,7 +51,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)m_components[0]; } }
-		public bool activeSelf { get { return m_activeSelf; } }
 		public bool activeInHierarchy
 		{
 			get

@@ -14,7 +14,6 @@ namespace UnityEngine.SocialPlatforms
 
 	public interface IScore
 	{
-		string leaderboardID { get; }
 		string userID { get; }
 		long value { get; }
 	}
@@ -31,7 +30,7 @@ namespace UnityEngine
 			public void Authenticate(Action<bool> callback) { authenticated = true; callback?.Invoke(true); }
 		}
 
-		class Score : IScore { public string leaderboardID { get; set; } public string userID { get; set; } public long value { get; set; } }
+		class Score : IScore { public string userID { get; set; } public long value { get; set; } }
 
 		static readonly LocalUser sUser = new LocalUser();
 		static readonly Dictionary<string, long> sBest = new Dictionary<string, long>();
@@ -51,7 +50,7 @@ namespace UnityEngine
 		{
 			long best = 0;
 			bool found = board != null && sBest.TryGetValue(board, out best);
-			callback?.Invoke(found ? new IScore[] { new Score { leaderboardID = board, userID = sUser.id, value = best } } : new IScore[0]);
+			callback?.Invoke(found ? new IScore[] { new Score { userID = sUser.id, value = best } } : new IScore[0]);
 		}
 
 		public static void ShowLeaderboardUI()
