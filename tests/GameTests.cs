@@ -36,7 +36,7 @@ public class ConfigAndSaveTests
 	}
 }
 
-public class BattleJobTests
+public class BattleTests
 {
 	static Battle_Manager Battle { get { return Battle_Manager.instance; } }
 
