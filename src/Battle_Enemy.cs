@@ -176,7 +176,7 @@ public class Battle_Enemy : MonoBehaviour {
         }
 
         // Destroy waits one second past the fly-away tween so that tween can finish.
-        Destroy(gameObject, (_hitAwayDuration + 1f));
+        Destroy(gameObject, _hitAwayDuration + 1f);
     }
     
 
@@ -192,27 +192,27 @@ public class Battle_Enemy : MonoBehaviour {
             switch (m_fromDirection)
             {
                 case FromDirection.Up:
-                    Battle_Slot.Up[(3 - m_moveCount)].ToggleHighlight(true);
+                    Battle_Slot.Up[3 - m_moveCount].ToggleHighlight(true);
                     if (m_moveCount >= 2)
-                        Battle_Slot.Up[(4 - m_moveCount)].ToggleHighlight(false);
+                        Battle_Slot.Up[4 - m_moveCount].ToggleHighlight(false);
                     _spriteRender.sprite = m_upSprites[0];
                     break;
                 case FromDirection.Down:
-                    Battle_Slot.Down[(3 - m_moveCount)].ToggleHighlight(true);
+                    Battle_Slot.Down[3 - m_moveCount].ToggleHighlight(true);
                     if (m_moveCount >= 2)
-                        Battle_Slot.Down[(4 - m_moveCount)].ToggleHighlight(false);
+                        Battle_Slot.Down[4 - m_moveCount].ToggleHighlight(false);
                     _spriteRender.sprite = m_downSprites[0];
                     break;
                 case FromDirection.Left:
-                    Battle_Slot.Left[(3 - m_moveCount)].ToggleHighlight(true);
+                    Battle_Slot.Left[3 - m_moveCount].ToggleHighlight(true);
                     if (m_moveCount >= 2)
-                        Battle_Slot.Left[(4 - m_moveCount)].ToggleHighlight(false);
+                        Battle_Slot.Left[4 - m_moveCount].ToggleHighlight(false);
                     _spriteRender.sprite = m_leftSprites[0];
                     break;
                 case FromDirection.Right:
-                    Battle_Slot.Right[(3 - m_moveCount)].ToggleHighlight(true);
+                    Battle_Slot.Right[3 - m_moveCount].ToggleHighlight(true);
                     if (m_moveCount >= 2)
-                        Battle_Slot.Right[(4 - m_moveCount)].ToggleHighlight(false);
+                        Battle_Slot.Right[4 - m_moveCount].ToggleHighlight(false);
                     _spriteRender.sprite = m_rightSprites[0];
                     break;
                 default:
@@ -255,7 +255,7 @@ public class Battle_Enemy : MonoBehaviour {
     /// </summary>
     public IEnumerator PlayIdleAni(float duration)
     {
-        float deltaTime = (duration / _sprites.Length);
+        float deltaTime = duration / _sprites.Length;
 
         for (int i = 0; i < _sprites.Length; i++)
         {

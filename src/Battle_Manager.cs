@@ -517,7 +517,7 @@ public class Battle_Manager : MonoBehaviour
         }
         _enemies.Clear();
         yield return new WaitForSeconds(0.2f);
-        ((Battle_UIController.instance.transform.parent)).gameObject.SetActive(false);
+        Battle_UIController.instance.transform.parent.gameObject.SetActive(false);
         gameObject.SetActive(false);
     }
 

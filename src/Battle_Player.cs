@@ -73,8 +73,7 @@ public class Battle_Player : MonoBehaviour
         _superArtSFX = gameObject.AddComponent<AudioSource>();
         _superArtSFX.clip = Resources.Load<AudioClip>("Audio/" + id + "/SFX_" + id + "_" + suit + "_SuperArt");
 
-        AnimatorOverrideController ovcontroller = Resources.Load<AnimatorOverrideController>("Ani/" + id + "/" + "AnimControllerOvr_" + id + "@" + suit);
-        _animator.runtimeAnimatorController = ovcontroller;
+        _animator.runtimeAnimatorController = Resources.Load<AnimatorOverrideController>("Ani/" + id + "/" + "AnimControllerOvr_" + id + "@" + suit);
     }
 
     void Update()

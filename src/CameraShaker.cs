@@ -3,8 +3,6 @@ using DG.Tweening;
 
 public class CameraShaker : MonoBehaviour {
 
-    public CameraShaker() { }
-
     static public bool Done { get { return mTween==null; } }
     static Tween mTween = null;
     static public void ShakeCameraFull(float duration, float strength, int vibrato)

@@ -132,8 +132,7 @@ public class CatHousePanel_Item : MonoBehaviour {
 		// 音效
 		Audio_Manager.PlaySFX(_catThemeSFX);
 
-		int remainder = m_index % 2;
-		if (remainder == 0) {
+		if (m_index % 2 == 0) {
 			_pad.sprite = CatHousePanel_Controller.instance.m_padSprite2Chosen;
 		} else {
 			_pad.sprite = CatHousePanel_Controller.instance.m_padSprite1Chosen;
@@ -144,8 +143,7 @@ public class CatHousePanel_Item : MonoBehaviour {
 	/// Change Background to UnChosen's
 	/// </summary>
 	public void UnSelect() {
-		int remainder = m_index % 2;
-		if (remainder == 0) {
+		if (m_index % 2 == 0) {
 			_pad.sprite = CatHousePanel_Controller.instance.m_padSprite2;
 		} else {
 			_pad.sprite = CatHousePanel_Controller.instance.m_padSprite1;

@@ -38,41 +38,35 @@ public class Data_Manager : MonoBehaviour
 
 	public static void AddGoldCoin(int goldCoin)
 	{
-		FOF_Saved_Data d = GetSaveData ();
-		d.coins += goldCoin;
+		GetSaveData ().coins += goldCoin;
 		Flush ();
 	}
 
 	public static int GetUserGoldCoin()
 	{
-		FOF_Saved_Data d = GetSaveData ();
-		return d.coins;
+		return GetSaveData ().coins;
 	}
 
 	public static void PuchasedNoAds()
 	{
-		FOF_Saved_Data d = GetSaveData ();
-		d.noAdsPurchased = true;
+		GetSaveData ().noAdsPurchased = true;
 		Flush ();
 	}
 
 
 	public static bool IsNoAdsPurchased()
 	{
-		FOF_Saved_Data d = GetSaveData ();
-		return d.noAdsPurchased;
+		return GetSaveData ().noAdsPurchased;
 	}
 
 	public static bool IsBGMEnabled()
 	{
-		bool enable = GetSaveData ().musicEnable;
-		return enable;
+		return GetSaveData ().musicEnable;
 	}
 
 	public static bool IsSFXEnabled()
 	{
-		bool enable = GetSaveData ().sfxEnable;
-		return enable;
+		return GetSaveData ().sfxEnable;
 	}
 }
 

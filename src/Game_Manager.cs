@@ -65,7 +65,7 @@ public class Game_Manager : MonoBehaviour
 
 	void Start ()
 	{
-		Camera.main.orthographicSize = 3.6f / ((float)Screen.width / (float)Screen.height);
+		Camera.main.orthographicSize = 3.6f / ((float)Screen.width / Screen.height);
 		Application.targetFrameRate = 60;
 		Audio_Manager.PlayBGM (_bgm);
 

@@ -150,8 +150,7 @@ public class IAPStoreController : MonoBehaviour {
 
         PurchasableVirtualItem pvi = (PurchasableVirtualItem)StoreInfo.GetItemByItemId(soomlaItemId);
         packagePrice = (pvi.PurchaseType as PurchaseWithMarket).MarketItem.MarketPriceMicros;
-        double test = packagePrice / 1000000.0;
-        return test;
+        return packagePrice / 1000000.0;
     }
 
     void Awake()
@@ -250,8 +249,7 @@ public class IAPStoreController : MonoBehaviour {
     //when purchase successfully, increase the gold coins of user.
     public void onMarketPurchase(PurchasableVirtualItem pvi, string payload, Dictionary<string, string> extra)
     {
-        string theItemId = pvi.ItemId;
-        switch (theItemId)
+        switch (pvi.ItemId)
         {
             case "gold_coin_pack_0":
                 Data_Manager.AddGoldCoin(mCointCount0);
@@ -274,12 +272,12 @@ public class IAPStoreController : MonoBehaviour {
 
     public void onMarketPurchaseStarted(PurchasableVirtualItem pvi)
     {
-        Debug.Log(("SOOMLA/UNITY In onMarketPurchaseStarted Callback"));
+        Debug.Log("SOOMLA/UNITY In onMarketPurchaseStarted Callback");
     }
 
     public void onMarketPurchaseCancelled(PurchasableVirtualItem pvi)
     {
-        Debug.Log(("SOOMLA/UNITY In onMarketPurchaseCancelled Callback"));
+        Debug.Log("SOOMLA/UNITY In onMarketPurchaseCancelled Callback");
     }
 
     public void onRestoreTransactionsStarted()

@@ -62,8 +62,7 @@ public class Social_Manager {
 		// Only these four platforms appear in the share menu, and each needs a setPlatformConfig
 		// call in Init first.
 		cn.sharesdk.unity3d.PlatformType[] pts = {cn.sharesdk.unity3d.PlatformType.SinaWeibo, cn.sharesdk.unity3d.PlatformType.WeChatSession, cn.sharesdk.unity3d.PlatformType.WeChatTimeline, cn.sharesdk.unity3d.PlatformType.Facebook};
-		cn.sharesdk.unity3d.ShareResultEvent shareResultHandler = ShareResultHandler;
-		cn.sharesdk.unity3d.ShareSDK.showShareMenu (pts, content, 100, 100, cn.sharesdk.unity3d.MenuArrowDirection.Up, shareResultHandler);
+		cn.sharesdk.unity3d.ShareSDK.showShareMenu (pts, content, 100, 100, cn.sharesdk.unity3d.MenuArrowDirection.Up, ShareResultHandler);
 	}
 
 	/// <summary>

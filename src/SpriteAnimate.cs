@@ -19,7 +19,7 @@ public class SpriteAnimate: MonoBehaviour {
 				
 	void Awake(){
 		_spriteRender = GetComponent<SpriteRenderer>();
-		_timeInterval = 1.0f / (float)m_frameRate;
+		_timeInterval = 1.0f / m_frameRate;
 		if (m_sprites.Length != 0) {
 			_spriteRender.sprite = m_sprites [0];
 		}
