@@ -309,7 +309,7 @@ public class Battle_Manager : MonoBehaviour
                 _tipsU2D.gameObject.SetActive(true);
                 enemy = Instantiate(_pinkPigPrefab);
                 enemy.m_fromDirection = Battle_Enemy.FromDirection.Up;
-                enemy.GetComponent<SpriteRenderer>().sortingOrder = 19;
+                enemy.GetComponent<SpriteRenderer>().sortingOrder = PLAYER_ORDER_IN_LAYER - 1;
                 _tutorialEnemy = enemy;
                 break;
 
@@ -369,22 +369,22 @@ public class Battle_Manager : MonoBehaviour
         {
             case 0:
                 pink.m_fromDirection = Battle_Enemy.FromDirection.Up;
-                pink.GetComponent<SpriteRenderer>().sortingOrder = 19;
+                pink.GetComponent<SpriteRenderer>().sortingOrder = PLAYER_ORDER_IN_LAYER - 1;
                 break;
 
             case 1:
                 pink.m_fromDirection = Battle_Enemy.FromDirection.Left;
-                pink.GetComponent<SpriteRenderer>().sortingOrder = 21;
+                pink.GetComponent<SpriteRenderer>().sortingOrder = PLAYER_ORDER_IN_LAYER + 1;
                 break;
 
             case 2:
                 pink.m_fromDirection = Battle_Enemy.FromDirection.Right;
-                pink.GetComponent<SpriteRenderer>().sortingOrder = 21;
+                pink.GetComponent<SpriteRenderer>().sortingOrder = PLAYER_ORDER_IN_LAYER + 1;
                 break;
 
             case 3:
                 pink.m_fromDirection = Battle_Enemy.FromDirection.Down;
-                pink.GetComponent<SpriteRenderer>().sortingOrder = 21;
+                pink.GetComponent<SpriteRenderer>().sortingOrder = PLAYER_ORDER_IN_LAYER + 1;
                 break;
 
             default:

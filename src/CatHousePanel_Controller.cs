@@ -70,7 +70,7 @@ public class CatHousePanel_Controller : MonoBehaviour {
 		Hide ();
 		// After Hide sets alpha to 0, From() tweens alpha from 1 down to 0, which is a fade-out.
 		// The scene change waits for it, and the object is destroyed 1 second later.
-		_canvasGrp.DOFade (1, 0.5f).From ().OnComplete (() => {
+		_canvasGrp.DOFade (1, _fadeDuration).From ().OnComplete (() => {
 			Game_Manager.LoadScene(Game_Manager.FOFScene.GameOverPanel);
 			Destroy(gameObject, 1);
 		});
