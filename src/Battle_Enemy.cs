@@ -142,19 +142,19 @@ public class Battle_Enemy : MonoBehaviour {
         switch (m_fromDirection)
         {
             case FromDirection.Up:
-                CameraShaker.ShakeCamera(camMag, Vector2.up, twnTime);
+                CameraShaker.ShakeCamera(twnTime, Vector2.up, camMag);
                 break;
 
             case FromDirection.Down:
-                CameraShaker.ShakeCamera(camMag, Vector2.down, twnTime);
+                CameraShaker.ShakeCamera(twnTime, Vector2.down, camMag);
                 break;
 
             case FromDirection.Left:
-                CameraShaker.ShakeCamera(camMag, Vector2.left, twnTime);
+                CameraShaker.ShakeCamera(twnTime, Vector2.left, camMag);
                 break;
 
             case FromDirection.Right:
-                CameraShaker.ShakeCamera(camMag, Vector2.right, twnTime);
+                CameraShaker.ShakeCamera(twnTime, Vector2.right, camMag);
                 break;
 
             default:

@@ -76,12 +76,12 @@ public class DailyGiftPanel_Controller : MonoBehaviour {
 		_coinsAmount.text = Data_Manager.GetSaveData ().coins.ToString ();
 		
 		// Accumulates pieces' weights
-		int tmpInt = 0;
+		int accumulatedWeight = 0;
 		// Every piece's Awake has run before this Start, so the weights are already loaded.
 		// Weights 10, 30, 5 accumulate to 10, 40, 45.
 		for (int i = 0; i < _pieces.Length; i ++) {
-			tmpInt += _pieces[i].m_weight;
-			_piecesWeigth[i] = tmpInt;
+			accumulatedWeight += _pieces[i].m_weight;
+			_piecesWeigth[i] = accumulatedWeight;
 		}
 
 		// Calculates Remaining cool down time
