@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using DG.Tweening;
 
 public class FX_Super : MonoBehaviour 
@@ -17,7 +18,7 @@ public class FX_Super : MonoBehaviour
 
 	IEnumerator Start ()
 	{
-		_defeatAllEnemyInterval = float.Parse (ConfigFileReader.ReadBattleConfig ("SUPER", "all_defeat_interval"));
+		_defeatAllEnemyInterval = float.Parse (ConfigFileReader.ReadBattleConfig ("SUPER", "all_defeat_interval"), CultureInfo.InvariantCulture);
 		_timeCounter = 0f;
 		GetComponent<Animator> ().SetTrigger ("BeginAni");
 		Battle_Player.instance.Disablecontrol ();
