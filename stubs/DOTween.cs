@@ -125,11 +125,6 @@ namespace DG.Tweening
 		}
 	}
 
-	public class Tweener : Tween
-	{
-		internal Tweener() { }
-	}
-
 	public static class TweenSettingsExtensions
 	{
 		public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
@@ -176,11 +171,11 @@ namespace DG.Tweening
 			return n;
 		}
 
-		internal static Tweener Make(Object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration)
+		internal static Tween Make(Object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration)
 		{
 			if (s_component == null)
 				s_component = new GameObject("[DOTween]").AddComponent<DOTweenComponent>();
-			Tweener t = new Tweener { target = target, get = get, set = set, end = end, duration = duration };
+			Tween t = new Tween { target = target, get = get, set = set, end = end, duration = duration };
 			s_tweens.Add(t);
 			return t;
 		}
@@ -202,9 +197,9 @@ namespace DG.Tweening
 			return from + (d > 180f ? d - 360f : d < -180f ? d + 360f : d);
 		}
 
-		internal static Tweener Rotate(Transform t, bool local, Vector3 endEuler, float duration, RotateMode mode)
+		internal static Tween Rotate(Transform t, bool local, Vector3 endEuler, float duration, RotateMode mode)
 		{
-			Tweener tw = Make(t, () => new Vector3((local ? t.localRotation : t.rotation).eulerAngles.z, 0),
+			Tween tw = Make(t, () => new Vector3((local ? t.localRotation : t.rotation).eulerAngles.z, 0),
 				v => { Quaternion q = Quaternion.Euler(0, 0, v.x); if (local) t.localRotation = q; else t.rotation = q; },
 				new Vector3(endEuler.z, 0), duration);
 			if (mode == RotateMode.Fast) tw.resolve = (s, e) => new Vector3(Angle(s.x, e.x), 0);
@@ -212,15 +207,15 @@ namespace DG.Tweening
 			return tw;
 		}
 
-		internal static Tweener Fade(Object target, Func<float> get, Action<float> set, float end, float duration)
+		internal static Tween Fade(Object target, Func<float> get, Action<float> set, float end, float duration)
 		{
 			return Make(target, () => new Vector3(get(), 0), v => set(v.x), new Vector3(end, 0), duration);
 		}
 
 		// Oscillates the local position through the given offsets, starting and ending at zero.
-		internal static Tweener Wobble(Transform t, float duration, Vector3[] points)
+		internal static Tween Wobble(Transform t, float duration, Vector3[] points)
 		{
-			Tweener tw = Make(t, () => t.localPosition, v => t.localPosition = v, Vector3.zero, duration);
+			Tween tw = Make(t, () => t.localPosition, v => t.localPosition = v, Vector3.zero, duration);
 			tw.ease = Ease.Linear;
 			tw.path = f =>
 			{
@@ -232,7 +227,7 @@ namespace DG.Tweening
 			return tw;
 		}
 
-		internal static Tweener Move(Transform t, bool local, Vector3 end, float duration)
+		internal static Tween Move(Transform t, bool local, Vector3 end, float duration)
 		{
 			return Make(t, () => local ? t.localPosition : t.position,
 				v => { if (local) t.localPosition = v; else t.position = v; }, end, duration);
@@ -254,45 +249,45 @@ namespace DG.Tweening
 			return mine.Length;
 		}
 
-		public static Tweener DOFade(this SpriteRenderer r, float endValue, float duration)
+		public static Tween DOFade(this SpriteRenderer r, float endValue, float duration)
 		{
 			return DOTween.Fade(r, () => r.color.a, a => { Color c = r.color; c.a = a; r.color = c; }, endValue, duration);
 		}
 
-		public static Tweener DOFade(this UnityEngine.UI.Image g, float endValue, float duration)
+		public static Tween DOFade(this UnityEngine.UI.Image g, float endValue, float duration)
 		{
 			return DOTween.Fade(g, () => g.color.a, a => { Color c = g.color; c.a = a; g.color = c; }, endValue, duration);
 		}
 
-		public static Tweener DOFade(this CanvasGroup g, float endValue, float duration)
+		public static Tween DOFade(this CanvasGroup g, float endValue, float duration)
 		{
 			return DOTween.Fade(g, () => g.alpha, a => g.alpha = a, endValue, duration);
 		}
 
-		public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
+		public static Tween DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
 		{
 			return DOTween.Move(t, false, endValue, duration);
 		}
 
-		public static Tweener DOMoveY(this Transform t, float endValue, float duration)
+		public static Tween DOMoveY(this Transform t, float endValue, float duration)
 		{
 			return DOTween.Make(t, () => new Vector3(t.position.y, 0),
 				v => { Vector3 p = t.position; p.y = v.x; t.position = p; },
 				new Vector3(endValue, 0), duration);
 		}
 
-		public static Tweener DOScale(this Transform t, float endValue, float duration)
+		public static Tween DOScale(this Transform t, float endValue, float duration)
 		{
 			return DOTween.Make(t, () => t.localScale, v => t.localScale = v, Vector3.one * endValue, duration);
 		}
 
 		// Tweens the z angle (world rotation); LocalAxisAdd adds the given degrees.
-		public static Tweener DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+		public static Tween DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
 		{
 			return DOTween.Rotate(t, false, endValue, duration, mode);
 		}
 
-		public static Tweener DOPunchPosition(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
+		public static Tween DOPunchPosition(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
 		{
 			int n = Math.Max(1, vibrato);
 			Vector3[] points = new Vector3[n + 2];
@@ -301,7 +296,7 @@ namespace DG.Tweening
 			return DOTween.Wobble(t, duration, points);
 		}
 
-		public static Tweener DOShakePosition(this Transform t, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f)
+		public static Tween DOShakePosition(this Transform t, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f)
 		{
 			int n = Math.Max(2, (int)Math.Round(vibrato * duration) + 1);
 			Vector3[] points = new Vector3[n + 1];
@@ -315,13 +310,13 @@ namespace DG.Tweening
 			return DOTween.Wobble(t, duration, points);
 		}
 
-		public static Tweener DOShakePosition(this Camera cam, float duration, float strength = 3f, int vibrato = 10, float randomness = 90f)
+		public static Tween DOShakePosition(this Camera cam, float duration, float strength = 3f, int vibrato = 10, float randomness = 90f)
 		{
 			return cam.transform.DOShakePosition(duration, strength, vibrato, randomness);
 		}
 
 		// Reveals endValue from the left; the rest shows scrambled characters, or the old text if not scrambling.
-		public static Tweener DOText(this UnityEngine.UI.Text text, string endValue, float duration, bool richTextEnabled = true, ScrambleMode scrambleMode = ScrambleMode.None, string scrambleChars = null)
+		public static Tween DOText(this UnityEngine.UI.Text text, string endValue, float duration, bool richTextEnabled = true, ScrambleMode scrambleMode = ScrambleMode.None, string scrambleChars = null)
 		{
 			string old = "";
 			const string chars = "0123456789";

@@ -9,7 +9,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Dictionary<string, object>> sStatics = new Dictionary<string, Dictionary<string, object>>();
 		readonly string mClassName;
 
-		public AndroidJavaObject(string className, params object[] args) { mClassName = className; }
+		public AndroidJavaObject(string className) { mClassName = className; }
 
 		public override string ToString() { return mClassName; }
 

@@ -39,14 +39,10 @@ namespace UnityEngine
 		}
 	}
 
-	public class Renderer : Component
+	public class SpriteRenderer : Component
 	{
 		public bool enabled = true;
 		public int sortingOrder;
-	}
-
-	public class SpriteRenderer : Renderer
-	{
 		public Sprite sprite;
 		public Color color = Color.white;
 	}
@@ -70,9 +66,7 @@ namespace UnityEngine
 		public void UnPause() { _paused = false; }
 	}
 
-	public class Collider2D : Behaviour { }
-
-	public class BoxCollider2D : Collider2D
+	public class BoxCollider2D : Behaviour
 	{
 		public Vector2 size = Vector2.one;
 		public Vector2 offset;

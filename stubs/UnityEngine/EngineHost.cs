@@ -355,8 +355,8 @@ namespace UnityEngine
 			return go;
 		}
 
-		// Copies what Unity serializes: the engine's own fields, and a script's public or
-		// [SerializeField] fields; references inside the copied hierarchy point at the copies.
+		// Copies what Unity serializes: the engine's own fields and a script's public fields;
+		// references inside the copied hierarchy point at the copies.
 		static void CopyFields(object src, object dst, Dictionary<object, object> map)
 		{
 			for (Type t = src.GetType(); t != typeof(Component); t = t.BaseType)
@@ -364,7 +364,7 @@ namespace UnityEngine
 				bool engine = t.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || !(engine || f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || !(engine || f.IsPublic)) continue;
 					object v = f.GetValue(src);
 					if (v is Object o) v = Remap(o, map);
 					else if (v is Events.UnityEventBase e) v = e.Clone(map);

@@ -238,15 +238,13 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName) { EngineHost.s_invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float m_seconds;
 		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -256,7 +254,7 @@ namespace UnityEngine
 		internal bool done;
 	}
 
-	public sealed class AsyncOperation : YieldInstruction
+	public sealed class AsyncOperation
 	{
 		internal string m_scene;
 		public bool allowSceneActivation = true;
@@ -264,9 +262,6 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute

@@ -61,27 +61,21 @@ namespace UnityEngine.UI
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
 	}
 
-	public class MaskableGraphic : Graphic { }
-
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite;
 		public float fillAmount = 1f;
 		public void SetNativeSize() { }
 	}
 
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public string text = "";
 	}
 
-	public class Selectable : Behaviour
+	public class Button : Behaviour
 	{
 		public bool interactable = true;
-	}
-
-	public class Button : Selectable
-	{
 		public class ButtonClickedEvent : Events.UnityEvent { }
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 	}
